@@ -13,12 +13,14 @@ public class BargainSeller : MMTalk
     {
         ARTrigger.OnActiveTarget += StopTalkMM;
         Dialogue.OnStartTalkingNPC += AnswerNPC;
+        Dialogue.OnEndDialogue += FineshQuest;
     }
 
     private void OnDisable()
     {
         ARTrigger.OnActiveTarget -= StopTalkMM;
         Dialogue.OnStartTalkingNPC -= AnswerNPC;
+        Dialogue.OnEndDialogue -= FineshQuest;
     }
 
     // Use this for initialization

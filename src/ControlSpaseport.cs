@@ -132,7 +132,7 @@ public class ControlSpaseport : BehaviourMaze
                     // Goes back to the first state so the quest can be replayed after the results
                     // show.
                     stateGame = StateGame.GoToSecurity;
-                    ShowResultsMonitor();
+                    StartCoroutine(ShowResultsMonitor());
                 }
                 break;
         }

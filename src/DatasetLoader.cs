@@ -11,7 +11,7 @@ public class DatasetLoader : MonoBehaviour
     public GameObject[] Model;
     private int countModel = 0;
 
-    string url = "http://203.0.113.10:88/Test/";
+    public string url = "http://203.0.113.10:88/Test/";
     string nameDataSet = "MM_WaterPlanet";
 
     void Start()

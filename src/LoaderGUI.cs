@@ -111,9 +111,8 @@ public class LoaderGUI : MonoBehaviour
         }
 
         var str = www.text;
-        // Every line must contain '%'. An empty last line left by a final '\n' has no [1] and
-        // throws.
-        string[] updateText = str.Split('\n');
+        // Every line must contain '%'; the newline that ends the last line is trimmed first.
+        string[] updateText = str.TrimEnd('\n').Split('\n');
         updateItemsModel = new ItemModel[updateText.Length];
         for (int i = 0; i < updateText.Length; i++)
         {

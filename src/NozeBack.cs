@@ -9,6 +9,18 @@ public class NozeBack : MonoBehaviour
 
     public AudioClip noizeClip;
 
+    private void OnEnable()
+    {
+        MMTranslate.OnTranslateMM += PlayNoize;
+        SubTranslate.OnTranslateMM += PlayNoize;
+    }
+
+    private void OnDisable()
+    {
+        MMTranslate.OnTranslateMM -= PlayNoize;
+        SubTranslate.OnTranslateMM -= PlayNoize;
+    }
+
     private void Start()
     {
         _audio = GetComponent<AudioSource>();

@@ -17,7 +17,7 @@ public class SDCardDataSetLoader : MonoBehaviour {
 
         foreach (var ds in objectTracker.GetActiveDataSets ().ToList ()) { objectTracker.DeactivateDataSet (ds); }
 
-        string dataSetPath = Application.persistentDataPath + "/" + dataSetName; // z důvodu programování jsou data na sd karte ale v Android/data/Package/Files
+        string dataSetPath = Application.persistentDataPath + "/" + dataSetName + ".xml"; // z důvodu programování jsou data na sd karte ale v Android/data/Package/Files
 
         if (!DataSet.Exists (dataSetPath, VuforiaUnity.StorageType.STORAGE_ABSOLUTE)) {
             Debug.LogError ("Data set " + dataSetPath + " does not exist.");
@@ -25,7 +25,7 @@ public class SDCardDataSetLoader : MonoBehaviour {
         }
         print ("good path");
         DataSet dataSet = objectTracker.CreateDataSet();
-        if (dataSet.Load (dataSetName, VuforiaUnity.StorageType.STORAGE_APP)) {
+        if (dataSet.Load (dataSetPath, VuforiaUnity.StorageType.STORAGE_ABSOLUTE)) {
             objectTracker.Stop ();
 
             if (!objectTracker.ActivateDataSet (dataSet)) {

@@ -46,6 +46,10 @@ public class UIControlGame : MonoBehaviour
 
     private void Start()
     {
+        // The question text sits in the bubble that grows with it.
+        controlPanelTrf = controlPanel.transform;
+        bubbleTrf = controlPanelTrf.Find("Bubble");
+        textCP = bubbleTrf.GetComponentInChildren<Text>(true);
     }
 
     /// <summary>
