@@ -125,8 +125,13 @@ namespace Vuforia
         {
             Status previous = status;
             status = newStatus;
-            foreach (ITrackableEventHandler handler in handlers.ToArray())
-                if (!(handler is UnityEngine.Object o) || o != null) handler.OnTrackableStateChanged(previous, newStatus);
+            // Like Unity, an exception in a handler is logged and the camera goes on.
+            try
+            {
+                foreach (ITrackableEventHandler handler in handlers.ToArray())
+                    if (!(handler is UnityEngine.Object o) || o != null) handler.OnTrackableStateChanged(previous, newStatus);
+            }
+            catch (Exception e) { Debug.LogError(e); }
         }
     }
 
