@@ -14,13 +14,13 @@ namespace UnityEngine
     {
         // For the host.
         public static float deltaTime = 0.02f;
-        public static double time;
-        public static int frameCount;
         public static string persistentDataPath = "";
         public static string loadedScene;
         public static bool quit;
         public static readonly List<string> log = new List<string>();
 
+        internal static double time;
+        internal static int frameCount;
         internal static Vector2[] touches = new Vector2[0];
         internal static bool buildingAsset;
         internal static int generation;

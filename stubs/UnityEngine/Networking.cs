@@ -14,7 +14,7 @@ namespace UnityEngine.Networking
         public byte[] data { get; internal set; }
     }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -58,8 +58,6 @@ namespace UnityEngine.Networking
                 return new byte[0];
             }
         }
-
-        public void Dispose() { }
     }
 
     public static class UnityWebRequestTexture

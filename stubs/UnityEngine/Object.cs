@@ -30,7 +30,6 @@ namespace UnityEngine
         public static implicit operator bool(Object exists) { return !IsNull(exists); }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
         public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-        public override string ToString() { return name; }
     }
 
     public sealed class GameObject : Object
@@ -39,8 +38,6 @@ namespace UnityEngine
         internal readonly bool asset;
         internal bool activeSelfFlag = true;
         public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
