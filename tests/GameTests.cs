@@ -168,24 +168,24 @@ public class GameTests : Scene
         Assert.Equal(Color.clear, tile.color);
     }
 
-    // A story with two answers; returns the times of the story's time-code events.
-    List<int> Story(out TrackableBehaviour page, out ControlStory story)
+    // A story with two answers, its target seen.
+    ControlStory Story()
     {
-        page = Target("Page_Story");
+        TrackableBehaviour page = Target("Page_Story");
         Obj("Content", Obj("ScrollView"));
         CreateUIHistory history = Add<CreateUIHistory>("History");
         GameObject field = Engine.Prefab(() => Add<RectTransform>("Field").gameObject);
         field.AddComponent<InputAnswer>();
         history.prefab = (RectTransform)field.transform;
         history.answers = new[] { "Sun", "Moon" };
-        story = Add<AudioSource>("Story").gameObject.AddComponent<ControlStory>();
+        ControlStory story = Add<AudioSource>("Story").gameObject.AddComponent<ControlStory>();
         story.storyContent = Obj("StoryContent");
         story.storyClip = Clip(10);
         story.timeCode = new[] { 1f, 2f };
         story.queueEvent = new[] { 5, 6 };
         Engine.Frame();
         See(page);
-        return new List<int>();
+        return story;
     }
 
     static void Answer(int field, string word)
@@ -198,9 +198,7 @@ public class GameTests : Scene
     [Fact]
     public void Story_starts_when_all_answers_are_given_in_any_order_and_case()
     {
-        TrackableBehaviour page;
-        ControlStory story;
-        Story(out page, out story);
+        ControlStory story = Story();
         Assert.Equal(2, GameObject.Find("Content").transform.Cast<Transform>().Count());
         var events = new List<string>();
         ControlStory.TimeCodeStory record = (index, length) => events.Add(index + ":" + length);
@@ -222,9 +220,7 @@ public class GameTests : Scene
     [Fact]
     public void Story_does_not_start_on_a_repeated_or_missing_word()
     {
-        TrackableBehaviour page;
-        ControlStory story;
-        Story(out page, out story);
+        ControlStory story = Story();
         Answer(1, "Sun");
         Assert.False(story.storyContent.activeSelf);
         Answer(0, "Sun");
@@ -232,9 +228,9 @@ public class GameTests : Scene
     }
 
     // Node 0 offers a deal (good ending) or a refusal (bad ending); both end on a closing node.
-    Dialogue Bargain(out TrackableBehaviour page, out ControlDialogue control)
+    Dialogue Bargain(out ControlDialogue control)
     {
-        page = Target("Page_Bargain");
+        TrackableBehaviour page = Target("Page_Bargain");
         control = Add<ControlDialogue>("Bargain");
         control.gift = Obj("Gift");
         Add<ShowResultDialogue>("Results").resultMonitor = Obj("ResultMonitor");
@@ -267,18 +263,11 @@ public class GameTests : Scene
         return new DialogueNode { NpcText = text, clipNPC = Clip(1, text), PlayerAnswer = answers, SpeakEnd = speakEnd };
     }
 
-    static string Playing(string name)
-    {
-        AudioSource audio = GameObject.Find(name).GetComponent<AudioSource>();
-        return audio.isPlaying ? audio.clip.name : null;
-    }
-
     [Fact]
     public void Bargaining_ends_well_with_the_gift_and_the_results_and_restarts_from_the_panel()
     {
-        TrackableBehaviour page;
         ControlDialogue control;
-        Dialogue dialogue = Bargain(out page, out control);
+        Dialogue dialogue = Bargain(out control);
         Assert.Equal("Hello", Playing("Seller"));
         Assert.Equal("Buy", dialogue.bubles[0].textBuble.text);
         Assert.False(control.gift.activeSelf);
@@ -305,9 +294,8 @@ public class GameTests : Scene
     [Fact]
     public void Bargaining_bad_ending_restarts_the_dialogue()
     {
-        TrackableBehaviour page;
         ControlDialogue control;
-        Dialogue dialogue = Bargain(out page, out control);
+        Dialogue dialogue = Bargain(out control);
         Tap(GameObject.Find("Button2"));
         Assert.Equal("No", dialogue.npcBuble.textBuble.text);
         Engine.Run(2.1f);

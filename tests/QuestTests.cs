@@ -75,7 +75,7 @@ public class QuestTests : Scene
         base.Dispose();
     }
 
-    // Swipes right for a frame, then runs a second.
+    // A swipe for one frame, then a second of frames; gives how far MM went along x.
     float Swipe(float x, float y)
     {
         Vector3 start = mm.transform.position;
@@ -232,12 +232,6 @@ public class QuestTests : Scene
         Assert.Equal(0.08, Speed(), 0.001);
         Enter(mm, seaweed, "OnTriggerStay");
         Assert.Equal(0.064, Speed(), 0.001);
-    }
-
-    static string Playing(string name)
-    {
-        AudioSource audio = GameObject.Find(name).GetComponent<AudioSource>();
-        return audio.isPlaying ? audio.clip.name : null;
     }
 
     [Fact]

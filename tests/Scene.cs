@@ -80,6 +80,13 @@ public abstract class Scene : IDisposable
         mm.SendMessage(message, other.GetComponent<Collider>());
     }
 
+    // The name of the clip that the object's AudioSource plays now.
+    protected static string Playing(string name)
+    {
+        AudioSource audio = GameObject.Find(name).GetComponent<AudioSource>();
+        return audio.isPlaying ? audio.clip.name : null;
+    }
+
     protected static bool Logged(string part)
     {
         return Engine.log.Exists(line => line.Contains(part));
