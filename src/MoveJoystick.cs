@@ -40,7 +40,7 @@ public class MoveJoystick : MonoBehaviour
         if (translate && direction != Vector3.zero)
         {
             transform.rotation = Quaternion.LookRotation(direction);
-            transform.Translate(direction * (speed * Time.deltaTime), Space.Self);
+            transform.Translate(direction * (speed * Time.deltaTime), Space.World);
             if (OnTranslateSub != null)
                 OnTranslateSub(translate);
         }

@@ -191,18 +191,23 @@ public class QuestTests : Scene
         return joystick;
     }
 
-    float Speed()
+    Vector3 Moved()
     {
         Vector3 start = mm.transform.position;
         Engine.Run(1);
-        return (mm.transform.position - start).magnitude;
+        return mm.transform.position - start;
     }
+
+    float Speed() { return Moved().magnitude; }
 
     [Fact]
     public void Water_planet_quest_follows_the_joystick_says_its_lines_and_shows_the_results()
     {
-        WaterPlanet();
-        Assert.Equal(0.17f, Speed(), 3);
+        Joystick joystick = WaterPlanet();
+        joystick.Horizontal = -0.6f;
+        joystick.Vertical = 0.8f;
+        Assert.True((Moved() - new Vector3(-0.102f, 0, 0.136f)).magnitude < 0.001f);
+        Assert.Equal(new Vector3(-0.6f, 0, 0.8f), mm.transform.rotation * Vector3.forward);
         Enter(mm, KeyPoint("StartPoint"));
         Engine.Run(0.6f);
         Assert.Equal("start", Playing("Voice"));
