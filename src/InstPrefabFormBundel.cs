@@ -87,7 +87,8 @@ public class InstPrefabFormBundel : MonoBehaviour {
             File.Delete(filePath);
         }
 
-        DataManager.loadedBundels[indexBundel].Unload(false);
+        if (DataManager.loadedBundels.Count > indexBundel)
+            DataManager.loadedBundels[indexBundel].Unload(false);
         DataManager.instance.mBundel.RemoveRefBundel(indexBundel);        
 
         if (OnLoaded != null)

@@ -54,11 +54,10 @@ public class LoaderTests : Scene
         });
     }
 
-    [Fact]
-    public void Catalogue_ending_with_newline_lists_packs_that_load_and_delete()
+    // The menu: the pack catalogue's rows, each with a Load or Delete button.
+    LoaderGUI Catalogue()
     {
         Serve("catalogue.txt", "Issue1%Spring\nIssue2%Summer\n");
-        Serve("Issue1", "Canvas\n");
         Add<DataManager>("DataManager");
         Add<InstPrefabFormBundel>("Loader").url = server.url;
         LoaderGUI loader = Add<LoaderGUI>("LoaderGUI");
@@ -72,8 +71,14 @@ public class LoaderTests : Scene
         Engine.Frame();
         loader.UpdateItems();
         Engine.Frame();
+        return loader;
+    }
 
-        Transform[] rows = loader.content.Cast<Transform>().ToArray();
+    [Fact]
+    public void Catalogue_ending_with_newline_lists_packs_that_load_and_delete()
+    {
+        Serve("Issue1", "Canvas\n");
+        Transform[] rows = Catalogue().content.Cast<Transform>().ToArray();
         Assert.Equal(2, rows.Length);
         Assert.Equal("1 Summer", rows[1].Find("TitleText").GetComponent<Text>().text);
         Button button = rows[0].Find("ClickButton").GetComponent<Button>();
@@ -92,6 +97,22 @@ public class LoaderTests : Scene
         Assert.Empty(DataManager.namesBundels);
         Assert.Equal("", PlayerPrefs.GetString("NamesAssetBundels"));
         Assert.Equal("Load", buttonText.text);
+    }
+
+    [Fact]
+    public void Pack_downloaded_before_this_start_deletes_from_the_catalogue()
+    {
+        foreach (string pack in new[] { "Issue1", "Issue2" }) File.WriteAllText(Path.Combine(dataPath, pack), "Canvas\n");
+        PlayerPrefs.SetString("NamesAssetBundels", "Issue1%Issue2%");
+        Button button = Catalogue().content.Cast<Transform>().Last().Find("ClickButton").GetComponent<Button>();
+        Assert.Equal("Delete", button.GetComponentInChildren<Text>().text);
+
+        button.onClick.Invoke();
+        Assert.False(File.Exists(Path.Combine(dataPath, "Issue2")));
+        Assert.Equal(new[] { "Issue1" }, DataManager.namesBundels);
+        Assert.Equal("Issue1%", PlayerPrefs.GetString("NamesAssetBundels"));
+        Assert.Equal("Load", button.GetComponentInChildren<Text>().text);
+        Assert.False(Logged("Error"));
     }
 
     LoaderBundelsNode Node()
