@@ -37,6 +37,10 @@ public class BubleForFrase : MonoBehaviour
     {
         if (str == null)
         {
+            if (col == null)
+            {
+                InitBubble();
+            }
             bubble.SetActive(false);
             textBuble.text = string.Empty;
             col.enabled = false;
@@ -65,7 +69,7 @@ public class BubleForFrase : MonoBehaviour
 
         if (bubbleTrf != null)
         {
-            bubbleTrf.localScale = new Vector3(bubbleTrf.localScale.x, defHeightBubble + heightPlusBubble, bubbleTrf.localScale.x);
+            bubbleTrf.localScale = new Vector3(bubbleTrf.localScale.x, defHeightBubble + heightPlusBubble, bubbleTrf.localScale.z);
         }
 
         // Turns the literal backslash-n typed in the inspector into real newlines.

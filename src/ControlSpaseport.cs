@@ -51,6 +51,7 @@ public class ControlSpaseport : BehaviourMaze
     {
         base.ResetGame();
         stateGame = StateGame.GoToSecurity;
+        countExecuteTask = 0;
     }
 
     /// <summary>

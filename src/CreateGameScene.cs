@@ -106,7 +106,8 @@ public class CreateGameScene : MonoBehaviour {
 
     void ActiveTarget(string nameTarget, bool active)
     {
-        if (nameTarget.IndexOf("MM_Simple") > -1 && active == true)
+        // The guide is made three seconds after the start, and only where his target is found.
+        if (nameTarget.IndexOf("MM_Simple") > -1 && active == true && simpleMM != null)
         {
             simpleMM.SetActive(true);
         }

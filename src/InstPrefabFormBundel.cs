@@ -52,6 +52,11 @@ public class InstPrefabFormBundel : MonoBehaviour {
 
         if(www.error != null){
             Debug.Log("Не удалось отправить запрос на сервер");
+            if (OnLoaded != null)
+            {
+                OnLoaded(false, nameBundel);
+            }
+            yield break;
         }
 
         string filePath = Path.Combine(Application.persistentDataPath, nameBundel);

@@ -6,10 +6,11 @@ public class LoadBundel : MonoBehaviour {
 
     public string bundelName;
     public string sceneName;
+    public string path = "file://C:/Users/alnedex/Documents/Unity/TestAssetBundel/Data/";
 
 	// Use this for initialization
 	IEnumerator Start () {
-        using (WWW www = WWW.LoadFromCacheOrDownload("file://C:/Users/alnedex/Documents/Unity/TestAssetBundel/Data/" + bundelName, 1))
+        using (WWW www = WWW.LoadFromCacheOrDownload(path + bundelName, 1))
         {
             yield return www;
 

@@ -116,6 +116,7 @@ public class LoaderContents : MonoBehaviour {
         if (www.error != null)
         {
             Debug.Log("Не удалось отправить запрос на сервер, DataSet");
+            yield break;
         }
 
         string filePath = Path.Combine(Application.persistentDataPath, nameDataSet + expansion);

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
@@ -108,11 +109,12 @@ public class LoaderGUI : MonoBehaviour
         if (www.error != null)
         {
             Debug.Log("Не удалось отправить запрос на сервер");
+            yield break;
         }
 
         var str = www.text;
-        // Every line must contain '%'; the newline that ends the last line is trimmed first.
-        string[] updateText = str.TrimEnd('\n').Split('\n');
+        // Lines without '%' (a blank line, the newline that ends the last line) are skipped.
+        string[] updateText = str.Split('\n').Where(line => line.Contains("%")).ToArray();
         updateItemsModel = new ItemModel[updateText.Length];
         for (int i = 0; i < updateText.Length; i++)
         {

@@ -34,14 +34,14 @@ public class MMSimple : MonoBehaviour {
 	void ActiveMM(string nameTarget, bool active) {
 		if (nameTarget != thisTrf.name) return;
 
-        // Clips are looked up once, at the first activation.
+        // Clips are looked up at each activation until their holder is found.
         if (!initAudio)
         {
             InitAudioClips();
-			initAudio = true;
+			initAudio = audioList != null;
         }
 		animPlay = StartCoroutine(AnimatoinMM(active));
-		if (active) {
+		if (active && audioList != null) {
 			Talk();
 		} else {
 			StopTalk();

@@ -9,6 +9,6 @@ public class ShowMessageUpdate : MonoBehaviour
         clon.transform.SetParent(GameObject.Find("Canvas").transform, false);
         // Keeps the prefab's name instead of the "(Clone)" suffix Unity adds.
         clon.transform.name = prefab.name;
-        prefab.SetActive(true);
+        clon.SetActive(true);
     }
 }

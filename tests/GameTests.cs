@@ -305,6 +305,15 @@ public class GameTests : Scene
     }
 
     [Fact]
+    public void Bubble_hides_a_missing_phrase_even_before_its_start()
+    {
+        BubleForFrase buble = Buble("Button3");
+        buble.RefactoringText(null);
+        Assert.False(buble.bubble.activeSelf);
+        Assert.False(buble.GetComponent<BoxCollider>().enabled);
+    }
+
+    [Fact]
     public void Guide_tells_about_the_cover_clip_after_clip_and_wraps_around()
     {
         MMTalk mm = Add<AudioSource>("MM").gameObject.AddComponent<MMTalk>();
@@ -320,13 +329,20 @@ public class GameTests : Scene
         Assert.Equal(new[] { "first", "second", "first" }, heard);
     }
 
-    [Fact]
-    public void Simple_guide_talks_on_his_target_in_turn_and_stops_when_it_is_lost()
+    static TrackableBehaviour SimpleGuide()
     {
         TrackableBehaviour target = Target("MM_Simple");
         target.gameObject.AddComponent<AudioSource>();
-        Animator animator = target.gameObject.AddComponent<Animator>();
+        target.gameObject.AddComponent<Animator>();
         target.gameObject.AddComponent<MMSimple>();
+        return target;
+    }
+
+    [Fact]
+    public void Simple_guide_talks_on_his_target_in_turn_and_stops_when_it_is_lost()
+    {
+        TrackableBehaviour target = SimpleGuide();
+        Animator animator = target.GetComponent<Animator>();
         Add<AudioListMMSimple>("AudioListMMSimple").audioClips = new[] { Clip(3, "first"), Clip(3, "second") };
         Engine.Frame();
 
@@ -342,6 +358,20 @@ public class GameTests : Scene
             Assert.Null(Playing("MM_Simple"));
         }
         Assert.Equal(new[] { "first", "second", "first" }, heard);
+    }
+
+    [Fact]
+    public void Simple_guide_without_his_clips_stays_quiet_until_they_come()
+    {
+        TrackableBehaviour target = SimpleGuide();
+        Engine.Frame();
+        See(target);
+        Assert.Null(Playing("MM_Simple"));
+        Assert.False(Logged("Exception"));
+        See(target, false);
+        Add<AudioListMMSimple>("AudioListMMSimple").audioClips = new[] { Clip(3, "first") };
+        See(target);
+        Assert.Equal("first", Playing("MM_Simple"));
     }
 
     [Fact]

@@ -54,10 +54,10 @@ public class LoaderTests : Scene
         });
     }
 
-    // The menu: the pack catalogue's rows, each with a Load or Delete button.
+    // The menu: the pack catalogue's rows, each with a Load or Delete button; a blank line is skipped.
     LoaderGUI Catalogue()
     {
-        Serve("catalogue.txt", "Issue1%Spring\nIssue2%Summer\n");
+        Serve("catalogue.txt", "Issue1%Spring\n\nIssue2%Summer\n");
         Add<DataManager>("DataManager");
         Add<InstPrefabFormBundel>("Loader").url = server.url;
         LoaderGUI loader = Add<LoaderGUI>("LoaderGUI");
@@ -97,6 +97,26 @@ public class LoaderTests : Scene
         Assert.Empty(DataManager.namesBundels);
         Assert.Equal("", PlayerPrefs.GetString("NamesAssetBundels"));
         Assert.Equal("Load", buttonText.text);
+
+        // Issue2 is not on the server: nothing is recorded and the row still offers Load.
+        button = rows[1].Find("ClickButton").GetComponent<Button>();
+        button.onClick.Invoke();
+        Engine.Frame();
+        Assert.False(File.Exists(Path.Combine(dataPath, "Issue2")));
+        Assert.Empty(DataManager.namesBundels);
+        Assert.Equal("Load", button.GetComponentInChildren<Text>().text);
+        Assert.False(rows[1].Find("LoaderBar").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void Catalogue_keeps_its_rows_when_the_server_fails()
+    {
+        LoaderGUI loader = Catalogue();
+        loader.url = server.url + "missing.txt";
+        loader.UpdateItems();
+        Engine.Frame();
+        Assert.Equal(2, loader.content.Cast<Transform>().Count());
+        Assert.False(Logged("Exception"));
     }
 
     [Fact]
@@ -163,9 +183,11 @@ public class LoaderTests : Scene
         {
             LoaderBundelsNode node = Node();
             node.urlAssetBundel = server.url + "Missing";
+            node.urlDataSet = server.url + "missing/";
             node.ClickButton();
             Engine.Frame();
             Assert.False(loaded);
+            Assert.False(File.Exists(Path.Combine(dataPath, "Issue1Targets.xml")));
             Assert.True(Logged("Не удалось отправить запрос на сервер за AssetBundel"));
             Assert.False(File.Exists(Path.Combine(dataPath, "Issue1")));
             Assert.Empty(DataManager.namesBundels);
@@ -252,6 +274,12 @@ public class LoaderTests : Scene
     public void Game_scene_gives_each_target_its_name_prefab_and_trigger()
     {
         GameScene();
+        Engine.Frame();
+        // Seen before the guide is made, MM's target brings nothing yet.
+        TrackableBehaviour mm = GameObject.Find("MM_Simple").GetComponent<TrackableBehaviour>();
+        See(mm);
+        See(mm, false);
+        Assert.False(Logged("Exception"));
         var seen = new System.Collections.Generic.List<string>();
         ARTrigger.ActiveTarget record = (name, active) => seen.Add(name + ":" + active);
         ARTrigger.OnActiveTarget += record;
@@ -264,8 +292,6 @@ public class LoaderTests : Scene
             See(page);
             See(page, false);
             Assert.Equal(new[] { "Issue1_FindPair:True", "Issue1_FindPair:False" }, seen);
-
-            TrackableBehaviour mm = GameObject.Find("MM_Simple").GetComponent<TrackableBehaviour>();
             Assert.False(mm.transform.Find("MMSimple").gameObject.activeSelf);
             See(mm);
             Assert.True(mm.transform.Find("MMSimple").gameObject.activeSelf);
@@ -279,7 +305,8 @@ public class LoaderTests : Scene
         GameObject updateMessage = GameScene();
         Add<ControlVersionApp>("VersionApp").versionApp = DataManager.versionApp + 1;
         Engine.Frame();
-        Assert.True(updateMessage.activeSelf);
+        Assert.True(GameObject.Find("Canvas").transform.Find("UpdateMessage").gameObject.activeSelf);
+        Assert.False(updateMessage.activeSelf);
         Assert.Empty(TrackerManager.Instance.GetStateManager().GetTrackableBehaviours());
         Engine.Run(8);
         Assert.Equal("0", Engine.loadedScene);
@@ -318,28 +345,22 @@ public class LoaderTests : Scene
     [Fact]
     public void Test_bundle_opens_its_scene_or_logs_the_error()
     {
-        string cwd = Directory.GetCurrentDirectory();
-        Directory.SetCurrentDirectory(dataPath);
-        try
-        {
-            string folder = "C:/Users/alnedex/Documents/Unity/TestAssetBundel/Data/";
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(folder + "Test", "Maze\n");
-            LoadBundel missing = Add<LoadBundel>("Missing");
-            missing.bundelName = "None";
-            Engine.Frame();
-            Engine.Frame();
-            Assert.Single(Engine.log);
-            Assert.Null(Engine.loadedScene);
+        File.WriteAllText(Path.Combine(dataPath, "Test"), "Maze\n");
+        LoadBundel missing = Add<LoadBundel>("Missing");
+        missing.path = "file://" + dataPath + "/";
+        missing.bundelName = "None";
+        Engine.Frame();
+        Engine.Frame();
+        Assert.Single(Engine.log);
+        Assert.Null(Engine.loadedScene);
 
-            LoadBundel load = Add<LoadBundel>("Load");
-            load.bundelName = "Test";
-            load.sceneName = "Maze";
-            Engine.Frame();
-            Engine.Frame();
-            Assert.Equal("Maze", Engine.loadedScene);
-        }
-        finally { Directory.SetCurrentDirectory(cwd); }
+        LoadBundel load = Add<LoadBundel>("Load");
+        load.path = missing.path;
+        load.bundelName = "Test";
+        load.sceneName = "Maze";
+        Engine.Frame();
+        Engine.Frame();
+        Assert.Equal("Maze", Engine.loadedScene);
     }
 
     [Fact]

@@ -110,8 +110,9 @@ public class QuestTests : Scene
         Assert.True(Swipe(100, 0) > 0.9f);
 
         GameObject tank = Add<BoxCollider>("OxygenTank1").gameObject;
+        GameObject tank2 = Add<BoxCollider>("OxygenTank2").gameObject;
         Enter(mm, tank);
-        Enter(mm, Add<BoxCollider>("OxygenTank2").gameObject);
+        Enter(mm, tank2);
         Assert.False(tank.activeSelf);
         Enter(mm, KeyPoint("FuelTank", "Fuel?", "Fuel"));
         Answer(ui, "FUEL");
@@ -125,6 +126,17 @@ public class QuestTests : Scene
         Assert.True(results.results.activeSelf);
         Assert.Equal(results.startSprites[3], results.starImage.sprite);
         Assert.False(ui.jostick.activeSelf);
+
+        // A second run prepares afresh, with the tanks back in place.
+        said.Clear();
+        Enter(mm, KeyPoint("StartPoint"));
+        Assert.True(tank.activeSelf);
+        Enter(mm, door);
+        Answer(ui, "moon");
+        Enter(mm, Add<BoxCollider>("Spacesuit").gameObject);
+        Enter(mm, tank);
+        Enter(mm, tank2);
+        Assert.Equal(new[] { "StartQuest", "FlightPreparation", "WearingSpacesuit", "MissingCountOxygenTank" }, said);
     }
 
     [Fact]
