@@ -57,14 +57,14 @@ public class FindPairControlUI : MonoBehaviour {
     private void SelectPair (Transform pair1, int resultSelect) {
         for (int i = 0; i < pairsUI.Length; i++) {
             if (pair1.name == pairsUI[i].name) {
-                if (resultSelect == 0) {
+                if (resultSelect == FindPairManager.RESULT_SELECT) {
                     pairsUI[i].GetComponent<PairUI> ().SetColorBase (resultSelect);
                 }
-                else if (resultSelect == 1) {
+                else if (resultSelect == FindPairManager.RESULT_TRUE) {
                     pairsUI[i].GetComponent<PairUI> ().SetColorBase (resultSelect);
                     pairsUI[i].GetComponent<PairUI> ().SetImg(pairValidTrue[i]);
                     return;
-                } else if (resultSelect == 2) {
+                } else if (resultSelect == FindPairManager.RESULT_FALSE) {
                     pairsUI[i].GetComponent<PairUI> ().SetColorBase (resultSelect);
                     if (OnSetClearColorPair != null) { OnSetClearColorPair(); }
                 }

@@ -46,9 +46,8 @@ public class Pair : MonoBehaviour {
 	}
 
 	void ChangeDef(Transform pair1, int resultSelect) {
-		// Values 1 and 2 match FindPairManager.RESULT_TRUE and RESULT_FALSE; a plain selection
-		// keeps the card locked.
-		if (resultSelect == 2 || resultSelect == 1) {
+		// A plain selection keeps the card locked.
+		if (resultSelect == FindPairManager.RESULT_FALSE || resultSelect == FindPairManager.RESULT_TRUE) {
 			select = false;
 		}
 	}
