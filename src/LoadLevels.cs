@@ -25,7 +25,7 @@ public class LoadLevels : MonoBehaviour
 		}
         updateItemsView = new List<ItemView>();
 		foreach (var model in models) {
-			var go = (GameObject)Instantiate(prefab.gameObject);
+			var go = Instantiate(prefab.gameObject);
 			go.transform.SetParent(content, false);
             InitItemsView(go, model);
         }

@@ -48,7 +48,7 @@ public class SDCardDataSetLoader : MonoBehaviour {
 
                     if (augmentationObject != null) {
                         // instantiate augmentation object and parent to trackable
-                        GameObject augmentation = (GameObject) Instantiate (augmentationObject);
+                        GameObject augmentation = Instantiate (augmentationObject);
                         augmentation.transform.parent              = tb.gameObject.transform;
                         augmentation.transform.localPosition       = new Vector3 (0f, 0f, 0f);
                         augmentation.transform.localRotation       = Quaternion.identity;
