@@ -120,10 +120,7 @@ public class CreateGameScene : MonoBehaviour {
 
     void OnVuforiaStarted()
     {
-        string nameDataSetTmp = string.Empty;
-
-
-        nameDataSetTmp = Application.persistentDataPath + "/" + DataManager.currentLoadBundel.nameDataSet + ".xml";
+        string nameDataSetTmp = Application.persistentDataPath + "/" + DataManager.currentLoadBundel.nameDataSet + ".xml";
       
         bool isDataSetLoaded = LoadDataSet(nameDataSetTmp, VuforiaUnity.StorageType.STORAGE_ABSOLUTE);
 
@@ -203,9 +200,7 @@ public class CreateGameScene : MonoBehaviour {
                 if (listNameDataSet.Count == countDataSet)
                     continue;
 
-                GameObject targetTmp = null;
-
-                targetTmp = behaviour.gameObject;
+                GameObject targetTmp = behaviour.gameObject;
                 targetTmp.name = listNameDataSet[countDataSet];                
                 countDataSet++;
 
@@ -278,8 +273,7 @@ public class CreateGameScene : MonoBehaviour {
 
     string[] GetNamesPrefabs()
     {//получаем масси с именами всех префабов, которые должны быть созданых данным контеннером
-       string[] names = DataManager.currentLoadBundel.namePrefab.Split('%');
-        return names;
+        return DataManager.currentLoadBundel.namePrefab.Split('%');
     }
 
     IEnumerator WaitCreateDefaultPrefab(GameObject prefab)

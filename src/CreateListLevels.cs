@@ -101,11 +101,10 @@ public class CreateListLevels : MonoBehaviour
             var spriteFullPath = Path.Combine(Application.persistentDataPath, DataManager.bundles[i].spriteBundel);
             if(File.Exists(spriteFullPath))
             {
-                Texture2D spriteTexture = null;
                 var bytes = File.ReadAllBytes(spriteFullPath);
                 // The 2x2 size is only a starting size; LoadImage resizes the texture to the
                 // decoded image.
-                spriteTexture = new Texture2D(2, 2);
+                Texture2D spriteTexture = new Texture2D(2, 2);
                 spriteTexture.LoadImage(bytes);
                 Sprite spriteUpdate = Sprite.Create(
                             spriteTexture,

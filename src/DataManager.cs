@@ -167,12 +167,9 @@ public class DataManager : MonoBehaviour {
 
         public AssetBundle LoadBundelLocalPath(string nameBundel)
         {
-            AssetBundle asset = null;
-
             if (File.Exists(_localPath + "/" + nameBundel))
             {
-                asset = AssetBundle.LoadFromFile(_localPath + "/" + nameBundel);
-                return asset;
+                return AssetBundle.LoadFromFile(_localPath + "/" + nameBundel);
             }else
             {
                 Debug.Log("Ошибка: don't loaded bundel "+ nameBundel);

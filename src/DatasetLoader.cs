@@ -27,9 +27,7 @@ public class DatasetLoader : MonoBehaviour
     
     private void OnVuforiaStarted()
     {
-        string path = string.Empty;
-
-        path = Application.persistentDataPath + "/MM_WaterPlanet.xml";
+        string path = Application.persistentDataPath + "/MM_WaterPlanet.xml";
         bool success = LoadDataSet(path, VuforiaUnity.StorageType.STORAGE_ABSOLUTE);
 
         if (success)
