@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Pair : MonoBehaviour {
 
-	public delegate bool PairPress(Transform bukashka);
+	public delegate bool PairPress(Transform pair);
 	public static event PairPress OnPairPress;
 	GameObject pair;
 	Transform thisTrf;

@@ -136,15 +136,15 @@ public class UIControlGame : MonoBehaviour
         if (str == null || str == string.Empty)
             return null;
 
-        int countTum = 0;
+        int countSpaceText = 0;
         for (int i = 0; i < str.Length-2; i++)
         {
             
             if (str[i] == '\\')
-                countTum++;
+                countSpaceText++;
             
         }
-        float scale = countTum * 0.025f + 0.03f;
+        float scale = countSpaceText * 0.025f + 0.03f;
         
         if(bubbleTrf !=null)
             bubbleTrf.localScale = new Vector3(bubbleTrf.localScale.x, defHeightBubble + scale, bubbleTrf.localScale.x);
