@@ -6,7 +6,7 @@ using Vuforia;
 using Xunit;
 
 /// <summary>
-/// Jobs 9 to 13 and 17 to 20: the mini-games and the guide's voice, played as a player meets them.
+/// The mini-games and the guide's voice, played as a player meets them.
 /// </summary>
 public class GameTests : Scene
 {

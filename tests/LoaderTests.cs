@@ -7,7 +7,7 @@ using Vuforia;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 to 8: packs downloaded, listed and opened; data sets, test loaders and navigation.
+/// Packs downloaded, listed and opened; data sets, test loaders and navigation.
 /// </summary>
 public class LoaderTests : Scene
 {

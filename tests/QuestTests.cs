@@ -6,7 +6,7 @@ using Vuforia;
 using Xunit;
 
 /// <summary>
-/// Jobs 14 to 16: the spaceport and water-planet quests and the tutorial, played to the results.
+/// The spaceport and water-planet quests and the tutorial, played to the results.
 /// </summary>
 public class QuestTests : Scene
 {
